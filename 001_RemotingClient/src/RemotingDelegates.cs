@@ -174,6 +174,7 @@ namespace RemotingClient
                     if( resultCode  == "S_OK" )
                     {
                         RaiseEvent( m_taskID,m_taskResult );
+                        RaiseComEvent( m_taskID,m_taskResult );
                     }
             }
             catch( Exception ex )

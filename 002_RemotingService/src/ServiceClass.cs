@@ -41,7 +41,7 @@ namespace RemotingService
             }
             finally
             {
-                if (objAgent != null)
+                if (objAgent != null && System.Runtime.InteropServices.Marshal.IsComObject(objAgent))
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(objAgent);
                 }

@@ -34,7 +34,7 @@ namespace wwRemotingService
 			eventLog1.Source = "AppMonitor";
 			eventLog1.Log = "Application";
 			timer = new System.Timers.Timer();
-			// No Elapsed handler is attached, so enabling this timer later invokes nothing.
+			timer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimer);
 			timer.Interval = 90000; //  90 seconds
 		}
 
