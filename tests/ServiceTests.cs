@@ -16,11 +16,12 @@ public class ServiceFixture : IDisposable
 
     public ServiceFixture()
     {
+        Directory.CreateDirectory(Folder);
         service = Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "wwRemoting.config"));
         for (int i = 0; i < 100 && !EntryWritten; i++)
         {
             Thread.Sleep(200);
-            EntryWritten = Directory.Exists(Folder) && Directory.GetFiles(Folder, "*.log", SearchOption.AllDirectories)
+            EntryWritten = Directory.GetFiles(Folder, "*.log", SearchOption.AllDirectories)
                 .Any(f => File.ReadAllText(f).Contains("Application Monitor Proxy have been registered for .Net Remoting"));
         }
         RemotingDelegates client = new RemotingDelegates();
@@ -35,7 +36,6 @@ public class ServiceFixture : IDisposable
         info.UseShellExecute = false;
         info.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
         info.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + Folder;
-        Directory.CreateDirectory(Folder);
         return Process.Start(info);
     }
 
