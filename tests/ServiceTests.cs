@@ -109,6 +109,7 @@ public class ServiceTests : IClassFixture<ServiceFixture>
         client.ComEventHandler += delegate(string id, object data) { comID = id; comData = data; };
         client.NetEventHandler += delegate(object source, CallBackEventArgs arg) { netID = arg.TaskID; netData = arg.Data; };
 
+        Assert.False(client.GetTransparentProxy("localhost", "tcp", "1", true));
         Assert.True(client.GetTransparentProxy("localhost", "http", "8086", true));
         Assert.Equal("Agent: Asynch mode", client.ExecuteAsync(100, taskID, "hello"));
         Assert.True(RemotingDelegates.e.WaitOne(20000));

@@ -291,6 +291,7 @@ namespace RemotingClient
         {
             // Create 'ManualResetEvent'object.
             e         = new ManualResetEvent( false );
+            m_LastError = String.Empty;    // Report only this call's error
             try
             {
                 // Hook up a the acallback method
