@@ -302,7 +302,7 @@ namespace RemotingClient
                 // the thread has completed, invokes the callback method
 
                 RemotingDelegates.RemoteAsyncDelegate  agent = new RemoteAsyncDelegate(  objProxy.invokeAgent   );
-                IAsyncResult callonMe = agent.BeginInvoke( method, ref taskID,ref taskData, cb, null  );
+                agent.BeginInvoke( method, ref taskID,ref taskData, cb, null  );
             }
             catch(Exception ex)
             {

@@ -91,7 +91,7 @@ namespace wwRemotingService
             string configFile = Environment.SystemDirectory + Path.DirectorySeparatorChar + "wwRemoting.config";
             if (args.Length > 0)
             {
-                configFile = args[0].ToString();
+                configFile = args[0];
             }
 
 			// Registers the channels and remoted types named in the file, and must run before the
